@@ -376,6 +376,15 @@ public partial class users_UpdateUser : System.Web.UI.Page
     }
     protected void btnCopySite_Click(object sender, EventArgs e)
     {
+        txtRPStrNum.Text = txtStrNum.Text;
+        txtRPStrPrefix.Text = txtStrPrefix.Text;
+        txtRPStreet.Text = txtStreet.Text;
+        txtRPStrSuffix.Text = txtStrSuffix.Text;
+        txtRPStrPostDir.Text = txtStrPostDir.Text;
+        txtRPSuite.Text = txtSuite.Text;
+        txtRPCity.Text = txtCity.Text;
+        txtRPState.Text = txtState.Text;
+        txtRPZip.Text = txtZip.Text;
     }
 
     protected void btnSubmit_Click(object sender, EventArgs e)
