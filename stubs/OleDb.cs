@@ -15,14 +15,13 @@ namespace System.Data.OleDb
         public void Dispose() { odbc.Dispose(); }
     }
 
-    public class OleDbCommand : IDisposable
+    public class OleDbCommand
     {
         private readonly OdbcCommand odbc;
         public OleDbCommand(String sql, OleDbConnection connection) { odbc = new OdbcCommand(sql, connection.odbc); }
         public OdbcParameterCollection Parameters { get { return odbc.Parameters; } }
         public int ExecuteNonQuery() { return odbc.ExecuteNonQuery(); }
         public OleDbDataReader ExecuteReader(CommandBehavior behavior) { return new OleDbDataReader(odbc.ExecuteReader(behavior)); }
-        public void Dispose() { odbc.Dispose(); }
     }
 
     public class OleDbDataReader
