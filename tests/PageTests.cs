@@ -90,10 +90,10 @@ public class PageTests
     public void PickingACompanyPutsItsNumberInTheHiddenBox()
     {
         host.SignIn("1001");
-        String html = Post(host.Request("users/UpdateUser.aspx", null)[0], "cbMonitoredBy",
-            "cbMonitoredBy", "NORTH - (24H) MONITORING - (9003)")[0];
-        Assert.Equal("9003", Fields(html)["txtMonitoredBy"]);
-        Assert.Equal("9002", Fields(html)["txtSoldBy"]);
+        Dictionary<String, String> f = Fields(Post(host.Request("users/UpdateUser.aspx", null)[0], "cbMonitoredBy",
+            "cbMonitoredBy", "NORTH - (24H) MONITORING - (9003)")[0]);
+        Assert.Equal("9003", f["txtMonitoredBy"]);
+        Assert.Equal("9002", f["txtSoldBy"]);
     }
 
     [Fact]
