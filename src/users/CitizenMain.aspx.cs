@@ -30,17 +30,17 @@ public partial class users_CitizenMain : System.Web.UI.Page
             // The first name is appended after a comma only when present, e.g. "Smith" or "Smith,
             // Jane".
             string[] strLicNames = dataAccess.getXXFields("SELECT LastName, FirstName FROM ALARM_LICENSES WHERE AlarmNo = '" + alarmNo + "'", 2);
-            string LicName = strLicNames[0].ToString();
-            if(!strLicNames[1].ToString().Equals(""))
+            string LicName = strLicNames[0];
+            if(!strLicNames[1].Equals(""))
             {
-                LicName = LicName + ", " + strLicNames[1].ToString();
+                LicName = LicName + ", " + strLicNames[1];
             }
 
             string[] Address = dataAccess.getXXFields("SELECT StrNum + ' ' + FullStreet As tAddress, City, State, Zip FROM ALARM_LICENSES WHERE AlarmNo = '" + alarmNo + "'", 4);
 
             // Setup what is visible to the user
             lblAccount.Text = Session["AlarmNo"].ToString();
-            lblNameAddress.Text = HttpUtility.HtmlEncode(LicName) + "<br>" + HttpUtility.HtmlEncode(Address[0]) + "<br>" + HttpUtility.HtmlEncode(Address[1].ToString()) + ", " + HttpUtility.HtmlEncode(Address[2].ToString()) + " " + HttpUtility.HtmlEncode(Address[3].ToString());
+            lblNameAddress.Text = HttpUtility.HtmlEncode(LicName) + "<br>" + HttpUtility.HtmlEncode(Address[0]) + "<br>" + HttpUtility.HtmlEncode(Address[1]) + ", " + HttpUtility.HtmlEncode(Address[2]) + " " + HttpUtility.HtmlEncode(Address[3]);
             string cnt = dataAccess.getOneField("SELECT COUNT(*) As tCnt FROM ALARM_RESPONSES WHERE IgnoreAlarm = 0 AND AlarmNo = '" + alarmNo + "'",true);
             lblFAs.Text = cnt;
 
@@ -64,12 +64,11 @@ public partial class users_CitizenMain : System.Web.UI.Page
             // throw.
             if(amtPaid.Equals(""))
             {
-                lblTotalPaid.Text = Session["AmountPaid"].ToString();
+                lblTotalPaid.Text = amtPaid;
             }
             else
             {
-                double dblAmtPaid = Convert.ToDouble(amtPaid);
-                lblTotalPaid.Text = dblAmtPaid.ToString("C");
+                lblTotalPaid.Text = Convert.ToDouble(amtPaid).ToString("C");
             }
             // Clear these values out
             Session["InvoicesPaid"] = "";

@@ -48,8 +48,7 @@ public partial class users_UpdateUser : System.Web.UI.Page
             // A non-numeric max length keeps the default of 50.
             try
             {
-                Int32 mTemp = System.Convert.ToInt32(mtemp1);
-                iCustom1MaxLength = mTemp;
+                iCustom1MaxLength = System.Convert.ToInt32(mtemp1);
             }
             catch
             {
@@ -62,8 +61,7 @@ public partial class users_UpdateUser : System.Web.UI.Page
             String mtemp2 = ConfigurationManager.AppSettings["Custom2MaxLength"].ToString();
             try
             {
-                Int32 mTemp = System.Convert.ToInt32(mtemp2);
-                iCustom2MaxLength = mTemp;
+                iCustom2MaxLength = System.Convert.ToInt32(mtemp2);
             }
             catch
             {
@@ -398,7 +396,6 @@ public partial class users_UpdateUser : System.Web.UI.Page
         // Audit trail start
         try
         {
-            String mTemp = "";
             // Getting details before change
             Object[] mOutValMain = null;
             Object[] mOutValNames = null;
@@ -412,8 +409,7 @@ public partial class users_UpdateUser : System.Web.UI.Page
                 OleDbDataReader m;
                 try
                 {
-                    mTemp = mAlarmNo;
-                    m = data.myDataReader("SELECT * FROM ALARM_LICENSES WHERE AlarmNo = '" + sqlText(mTemp) + "'");
+                    m = data.myDataReader("SELECT * FROM ALARM_LICENSES WHERE AlarmNo = '" + sqlText(mAlarmNo) + "'");
                     if (m.Read())
                     {
                         mOutValMain = new Object[m.FieldCount];
@@ -421,7 +417,7 @@ public partial class users_UpdateUser : System.Web.UI.Page
                         mOutMain[0] = mOutValMain;
                     }
                     m.Close();
-                    m = data.myDataReader("SELECT * FROM ALARM_RELATED_NAMES WHERE LicType = 'AR' AND AlarmNo = '" + sqlText(mTemp) + "' ORDER By Person_ID");
+                    m = data.myDataReader("SELECT * FROM ALARM_RELATED_NAMES WHERE LicType = 'AR' AND AlarmNo = '" + sqlText(mAlarmNo) + "' ORDER By Person_ID");
                     Int32 mCounter = 0;
                     while (m.Read())
                     {
@@ -513,10 +509,9 @@ public partial class users_UpdateUser : System.Web.UI.Page
                 // place. Without one, a new "Contact" row is added.
                 if (!lblC1PersonID.Text.Equals(""))
                 {
-                    String mTemp2 = lblC1PersonID.Text;
-                    if (isAccountPerson(mAlarmNo, mTemp2))
+                    if (isAccountPerson(mAlarmNo, lblC1PersonID.Text))
                     {
-                        data.updateRelatedName (mTemp2, txtC1LastName.Text.ToUpper(), txtC1FirstName.Text.ToUpper(), "", txtC1StrNum.Text.ToUpper(), "",
+                        data.updateRelatedName (lblC1PersonID.Text, txtC1LastName.Text.ToUpper(), txtC1FirstName.Text.ToUpper(), "", txtC1StrNum.Text.ToUpper(), "",
                             txtC1Street.Text.ToUpper(), "", "", txtC1Suite.Text.ToUpper(), txtC1City.Text.ToUpper(),
                             txtC1State.Text.ToUpper(), txtC1Zip.Text.ToUpper(), mC1Phone1, mC1Phone2, mC1Phone3, mC1Phone4, txtC1Email.Text);
                     }
@@ -540,10 +535,9 @@ public partial class users_UpdateUser : System.Web.UI.Page
 
                 if (!lblC2PersonID.Text.Equals(""))
                 {
-                    String mTemp2 = lblC2PersonID.Text;
-                    if (isAccountPerson(mAlarmNo, mTemp2))
+                    if (isAccountPerson(mAlarmNo, lblC2PersonID.Text))
                     {
-                        data.updateRelatedName(mTemp2, txtC2LastName.Text.ToUpper(), txtC2FirstName.Text.ToUpper(), "", txtC2StrNum.Text.ToUpper(), "",
+                        data.updateRelatedName(lblC2PersonID.Text, txtC2LastName.Text.ToUpper(), txtC2FirstName.Text.ToUpper(), "", txtC2StrNum.Text.ToUpper(), "",
                             txtC2Street.Text.ToUpper(), "", "", txtC2Suite.Text.ToUpper(), txtC2City.Text.ToUpper(), txtC2State.Text.ToUpper(), 
                             txtC2Zip.Text.ToUpper(), mC2Phone1, mC2Phone2, mC2Phone3, mC2Phone4, txtC2Email.Text);
                     }
@@ -584,11 +578,10 @@ public partial class users_UpdateUser : System.Web.UI.Page
                 // This throws if JurisdictionName is missing from the session, and that exception
                 // falls to the outer catch after the data is already saved.
                 String mLine1 = "These " + Session["JurisdictionName"].ToString() + " Account(s) " + mType + "\r\n";
-                String mLine2 = "";
-                mLine2 = "Account: " + mAlarmNo + "\r\n";
+                String mLine2 = "Account: " + mAlarmNo + "\r\n";
                 mLine2 = mLine2 + "Name: " + txtLastName.Text + "\r\n";
                 mLine2 = mLine2 + "Address: " + txtStrNum.Text + " " + txtStreet.Text + "\r\n";
-                String[] mCounterAlert = data.getXXFields("SELECT AutoCount1, Notes FROM ALARM_NOTES WHERE LetterType = '" + (mType) + "' AND reminderDate = " + data.searchDate(mDate), 2);
+                String[] mCounterAlert = data.getXXFields("SELECT AutoCount1, Notes FROM ALARM_NOTES WHERE LetterType = '" + mType + "' AND reminderDate = " + data.searchDate(mDate), 2);
                 if (mCounterAlert[0].Equals(""))
                 {
                     if (!(mFilter.Equals("<Default>")))
@@ -603,8 +596,8 @@ public partial class users_UpdateUser : System.Web.UI.Page
                 else
                 {
                     //summarized message present! append to it
-                    String mPrevNotes = mCounterAlert[1].ToString();
-                    String mAutoCount1 = mCounterAlert[0].ToString();
+                    String mPrevNotes = mCounterAlert[1];
+                    String mAutoCount1 = mCounterAlert[0];
                     data.updateNotesRecord(mAutoCount1, mPrevNotes, mLine2, mDate, "<ALL>");
                 }
             }
