@@ -44,11 +44,11 @@ public partial class users_UpdateUser : System.Web.UI.Page
             mCustom1Label = ConfigurationManager.AppSettings["Custom1Label"].ToString();
             mCustom1Field = ConfigurationManager.AppSettings["Custom1Field"].ToString();
             bCustom1IsRequired = (ConfigurationManager.AppSettings["Custom1IsRequired"].ToString().Equals("True", StringComparison.InvariantCultureIgnoreCase));
-            String mtemp1 = ConfigurationManager.AppSettings["Custom1MaxLength"].ToString();
+            String mMaxLength1 = ConfigurationManager.AppSettings["Custom1MaxLength"].ToString();
             // A non-numeric max length keeps the default of 50.
             try
             {
-                iCustom1MaxLength = System.Convert.ToInt32(mtemp1);
+                iCustom1MaxLength = System.Convert.ToInt32(mMaxLength1);
             }
             catch
             {
@@ -58,10 +58,10 @@ public partial class users_UpdateUser : System.Web.UI.Page
             mCustom2Field = ConfigurationManager.AppSettings["Custom2Field"].ToString();
             bCustom2IsRequired = (ConfigurationManager.AppSettings["Custom2IsRequired"].ToString().Equals("True", StringComparison.InvariantCultureIgnoreCase));
 
-            String mtemp2 = ConfigurationManager.AppSettings["Custom2MaxLength"].ToString();
+            String mMaxLength2 = ConfigurationManager.AppSettings["Custom2MaxLength"].ToString();
             try
             {
-                iCustom2MaxLength = System.Convert.ToInt32(mtemp2);
+                iCustom2MaxLength = System.Convert.ToInt32(mMaxLength2);
             }
             catch
             {
@@ -182,11 +182,11 @@ public partial class users_UpdateUser : System.Web.UI.Page
 
             if (!(Session["AlarmNo"].ToString().Equals("")))
             {
-                String mAlarmNo1 = Session["AlarmNo"].ToString();
-                m = data.myDataReader("SELECT * FROM ALARM_LICENSES WHERE AlarmNo = '" + sqlText(mAlarmNo1) + "'");
+                String mAlarmNo = Session["AlarmNo"].ToString();
+                m = data.myDataReader("SELECT * FROM ALARM_LICENSES WHERE AlarmNo = '" + sqlText(mAlarmNo) + "'");
                 if (m.Read())
                 {
-                    lblAlarmNo.Text = mAlarmNo1;
+                    lblAlarmNo.Text = mAlarmNo;
                     txtLocationType.Text = m["LocationType"].ToString();
                     FixFirstName(m["LocationType"].ToString()); // After we have the Locationtype
                     txtLastName.Text = m["LastName"].ToString();
@@ -240,7 +240,7 @@ public partial class users_UpdateUser : System.Web.UI.Page
                     txtStrPrefix.Visible = false;
                     txtStrSuffix.Visible = false;
                 }
-                m = data.myDataReader("SELECT * FROM ALARM_RELATED_NAMES WHERE PersonType = 'Responsible Party' AND LicType = 'AR' AND AlarmNo = '" + sqlText(mAlarmNo1) + "'");
+                m = data.myDataReader("SELECT * FROM ALARM_RELATED_NAMES WHERE PersonType = 'Responsible Party' AND LicType = 'AR' AND AlarmNo = '" + sqlText(mAlarmNo) + "'");
                 if (m.Read())
                 {
                     lblRPPersonID.Text = m["Person_ID"].ToString();
@@ -278,7 +278,7 @@ public partial class users_UpdateUser : System.Web.UI.Page
                     txtRPStrPrefix.Visible = false;
                     txtRPStrSuffix.Visible = false;
                 }
-                m = data.myDataReader("SELECT * FROM ALARM_RELATED_NAMES WHERE PersonType <> 'Responsible Party' AND LicType = 'AR' AND AlarmNo = '" + sqlText(mAlarmNo1) + "' ORDER By Person_id");
+                m = data.myDataReader("SELECT * FROM ALARM_RELATED_NAMES WHERE PersonType <> 'Responsible Party' AND LicType = 'AR' AND AlarmNo = '" + sqlText(mAlarmNo) + "' ORDER By Person_id");
                 if (m.HasRows)
                 {
                     int counter = 0;
@@ -343,10 +343,10 @@ public partial class users_UpdateUser : System.Web.UI.Page
     protected String getACInList(String mAC)
     {
         String mOut = "N/A None - (-1)";
-        String mTemp = data.getOneField("SELECT CompanyName FROM ALARM_COMPANIES WHERE AlarmNo = '" + sqlText(mAC) + "'", false);
-        if (!mTemp.Equals(""))
+        String mCompanyName = data.getOneField("SELECT CompanyName FROM ALARM_COMPANIES WHERE AlarmNo = '" + sqlText(mAC) + "'", false);
+        if (!mCompanyName.Equals(""))
         {
-            mOut = mTemp + " - (" + mAC + ")";
+            mOut = mCompanyName + " - (" + mAC + ")";
         }
         return mOut;
     }
@@ -359,8 +359,8 @@ public partial class users_UpdateUser : System.Web.UI.Page
     /// </summary>
     protected void FixFirstName(String mLic)
     {
-        String mTemp = data.getOneField("SELECT NeedFirstName FROM LU2_LICENSE_FEE WHERE LicenseType = '" + sqlText(mLic) + "'", true);
-        if (!mTemp.Equals("0"))
+        String mNeedFirstName = data.getOneField("SELECT NeedFirstName FROM LU2_LICENSE_FEE WHERE LicenseType = '" + sqlText(mLic) + "'", true);
+        if (!mNeedFirstName.Equals("0"))
         {
             txtFirstName.Visible = true;
             txtLastName.Width = new Unit(300);
@@ -620,9 +620,9 @@ public partial class users_UpdateUser : System.Web.UI.Page
             // to the outer catch, which writes the message and ends the response.
             Response.Redirect("UserRegFormPreview.aspx");
         }
-        catch (Exception m1)
+        catch (Exception ex)
         {
-            Response.Write("Error = " + m1.Message);
+            Response.Write("Error = " + ex.Message);
             Response.End();
         }
 
@@ -689,13 +689,13 @@ public partial class users_UpdateUser : System.Web.UI.Page
     /// contains " - (" still yields only the trailing number. Entries without that marker return
     /// "-1", the same value as the "N/A None - (-1)" entry.
     /// </summary>
-    protected String getCBValue(String sTemp)
+    protected String getCBValue(String sEntry)
     {
         String sOut = "-1";
-        int p = sTemp.LastIndexOf(" - (");
+        int p = sEntry.LastIndexOf(" - (");
         if (p > -1)
         {
-            sOut = sTemp.Substring(p + 4).Trim();
+            sOut = sEntry.Substring(p + 4).Trim();
             sOut = sOut.Replace(")", "").Trim();
         }
         else
