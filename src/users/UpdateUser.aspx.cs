@@ -75,7 +75,7 @@ public partial class users_UpdateUser : System.Web.UI.Page
         if (!IsPostBack)
         {
             // Tooltips are cleared first so a hidden custom field has an empty name.
-            // loadCustomFields then returns at once and no column is written.
+            // saveCustomField then returns at once and no column is written.
             lblCustom1.ToolTip = "";
             lblCustom2.ToolTip = "";
             if (!mCustom1Field.Equals("") && !mCustom1Label.Equals(""))
@@ -85,7 +85,7 @@ public partial class users_UpdateUser : System.Web.UI.Page
                 lblCustom1.Visible = true;
                 txtCustom1.MaxLength = iCustom1MaxLength;
                 // The tooltip carries the configured column name across postbacks.
-                // loadCustomFields and the data load use it to pick both the table and the column:
+                // saveCustomField and the data load use it to pick both the table and the column:
                 // names starting with CUSTOM map to ALARM_LICENSES and names starting with ID map
                 // to the responsible party row.
                 lblCustom1.ToolTip = mCustom1Field; //Hack
@@ -476,8 +476,8 @@ public partial class users_UpdateUser : System.Web.UI.Page
             String mCustomLabel2 = lblCustom2.Text;
             String mCustomName1 = lblCustom1.ToolTip;
             String mCustomName2 = lblCustom2.ToolTip;
-            loadCustomFields(mAlarmNo, mCustomName1, mCustomLabel1, mCustomValue1);
-            loadCustomFields(mAlarmNo, mCustomName2, mCustomLabel2, mCustomValue2);
+            saveCustomField(mAlarmNo, mCustomName1, mCustomLabel1, mCustomValue1);
+            saveCustomField(mAlarmNo, mCustomName2, mCustomLabel2, mCustomValue2);
 
             // Update Contact 1
             if (txtC1LastName.Text.Equals(""))
@@ -633,7 +633,7 @@ public partial class users_UpdateUser : System.Web.UI.Page
     /// is built into the SQL, it must stay limited to this fixed set. Errors are swallowed so that
     /// a bad custom field never blocks the rest of the save.
     /// </summary>
-    private void loadCustomFields(String mAlarmNo, String mCustomFieldName, String mCustomFieldLabel, String mCustomFieldValue)
+    private void saveCustomField(String mAlarmNo, String mCustomFieldName, String mCustomFieldLabel, String mCustomFieldValue)
     {
         if (mCustomFieldName.Equals(""))
         {
