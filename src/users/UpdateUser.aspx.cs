@@ -192,7 +192,6 @@ public partial class users_UpdateUser : System.Web.UI.Page
                     txtLastName.Text = m["LastName"].ToString();
                     txtFirstName.Text = m["FirstName"].ToString();
                     txtStrNum.Text = m["StrNum"].ToString();
-                    txtStrNum.Text = m["StrNum"].ToString();
                     txtStrPrefix.Text = m["StrPrefix"].ToString();
                     txtStreet.Text = m["Street"].ToString();
                     txtStrSuffix.Text = m["Suffix"].ToString();
@@ -290,7 +289,6 @@ public partial class users_UpdateUser : System.Web.UI.Page
                             txtC1LastName.Text = m["LastName"].ToString();
                             txtC1FirstName.Text = m["FirstName"].ToString();
                             txtC1StrNum.Text = m["StrNum"].ToString();
-                            txtC1StrNum.Text = m["StrNum"].ToString();
                             txtC1Street.Text = m["Street"].ToString();
                             txtC1Suite.Text = m["Suite"].ToString();
                             txtC1City.Text = m["City"].ToString();
@@ -307,7 +305,6 @@ public partial class users_UpdateUser : System.Web.UI.Page
                             lblC2PersonID.Text = m["Person_ID"].ToString();
                             txtC2LastName.Text = m["LastName"].ToString();
                             txtC2FirstName.Text = m["FirstName"].ToString();
-                            txtC2StrNum.Text = m["StrNum"].ToString();
                             txtC2StrNum.Text = m["StrNum"].ToString();
                             txtC2Street.Text = m["Street"].ToString();
                             txtC2Suite.Text = m["Suite"].ToString();
